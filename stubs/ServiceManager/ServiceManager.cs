@@ -128,6 +128,7 @@ namespace System.ServiceProcess
         {
             string image = ImagePath();
             Stopping = false;
+            File.Delete(LockFile); // mono-service won't start while an old one names a live pid
             Process = Process.Start(new ProcessStartInfo("/bin/sh", "-c \"exec mono-service --no-daemon -l:\\\"$0\\\" \\\"$1\\\" </dev/null >/dev/null 2>&1\" \"" + LockFile + "\" \"" + image + "\"") { UseShellExecute = false });
         }
 
@@ -157,13 +158,13 @@ namespace System.ServiceProcess
             }
         }
 
-        // the pid in the lock file while that process lives, else 0
+        // the pid in the lock file while that mono-service lives, else 0
         private int RunningPid()
         {
             try
             {
                 int pid = int.Parse(File.ReadAllText(LockFile).Trim());
-                return Directory.Exists("/proc/" + pid) ? pid : 0;
+                return File.ReadAllText("/proc/" + pid + "/cmdline").Contains("mono-service") ? pid : 0;
             }
             catch
             {
