@@ -104,7 +104,7 @@ namespace WDM.Tests
             Get<TextBox>(setup, "tbPassword").Text = password;
         }
 
-        // runs the setup window as the program does (U.RunInstall), does the jobs in it, then closes it;
+        // runs the setup window as the program does (U.RunInstall), does the jobs in it, then Cancel / Close Window;
         // returns the texts of the message boxes it showed, each closed as it opened
         public static List<string> RunSetup(Action<Setup> jobs)
         {
@@ -134,7 +134,7 @@ namespace WDM.Tests
                 {
                     failure = x;
                 }
-                setup.Close();
+                Click(setup, "bCancel_Click");
             };
             closer.Start();
             start.Start();
