@@ -108,9 +108,9 @@ namespace System.ServiceProcess
         {
             get
             {
-                ImagePath();
                 if (Current == null)
                 {
+                    ImagePath(); // throws for a service that isn't recorded
                     if (RunningPid() != 0) Current = Stopping ? ServiceControllerStatus.StopPending : ServiceControllerStatus.Running;
                     else if (Process != null && !Process.HasExited) Current = Stopping ? ServiceControllerStatus.StopPending : ServiceControllerStatus.StartPending;
                     else Current = ServiceControllerStatus.Stopped;
