@@ -77,7 +77,9 @@ namespace WDM
             {
                 name = response.Headers["FileName"];
                 if (name == null) return false;
-                string filename = Path.Combine(WorkPath, name);
+                string folder = Path.GetFullPath(WorkPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                string filename = Path.GetFullPath(Path.Combine(folder, name));
+                if (!filename.StartsWith(folder, StringComparison.Ordinal)) throw new Exception("File name " + name + " is outside the work path!");
                 Directory.CreateDirectory(Path.GetDirectoryName(filename));
                 using (var file = File.Create(filename)) response.GetResponseStream().CopyTo(file);
             }

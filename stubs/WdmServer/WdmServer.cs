@@ -44,7 +44,7 @@ namespace WdmServer
             var identity = (HttpListenerBasicIdentity)context.User.Identity;
             string password;
             if (!passwords.TryGetValue(identity.Name, out password) || password != identity.Password) throw new Exception("wrong group or password");
-            string folder = Path.Combine(root, identity.Name);
+            string folder = Path.GetFullPath(Path.Combine(root, identity.Name));
             string command = context.Request.Headers["WDM-Command"];
             var response = context.Response;
             switch (command)
@@ -64,7 +64,9 @@ namespace WdmServer
                 case "Delete":
                     var request = new XmlDocument();
                     request.Load(context.Request.InputStream);
-                    File.Delete(Path.Combine(folder, request.DocumentElement.InnerText));
+                    string filename = Path.GetFullPath(Path.Combine(folder, request.DocumentElement.InnerText));
+                    if (!filename.StartsWith(folder + Path.DirectorySeparatorChar, StringComparison.Ordinal)) throw new Exception("file name outside the group's folder");
+                    File.Delete(filename);
                     break;
                 case "Uninstall":
                     Console.WriteLine("The client of group " + identity.Name + " was uninstalled.");

@@ -48,14 +48,21 @@ namespace WDM.Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(filename));
                 File.WriteAllText(filename, file);
             }
+            string url = LoopbackUrl();
+            int port = new Uri(url).Port;
+            new Thread(() => WdmServer.Program.Main(new[] { url, root, "g=pw" })) { IsBackground = true }.Start();
+            Assert.True(WaitFor(() => { try { new TcpClient("127.0.0.1", port).Close(); return true; } catch { return false; } }, 10));
+            return url;
+        }
+
+        // a WDM Url on a free loopback port
+        public static string LoopbackUrl()
+        {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            string url = "http://127.0.0.1:" + port + "/WDM.aspx/";
-            new Thread(() => WdmServer.Program.Main(new[] { url, root, "g=pw" })) { IsBackground = true }.Start();
-            Assert.True(WaitFor(() => { try { new TcpClient("127.0.0.1", port).Close(); return true; } catch { return false; } }, 10));
-            return url;
+            return "http://127.0.0.1:" + port + "/WDM.aspx/";
         }
 
         public static void StoreSettings(string installPath, string workPath, string url, string password)

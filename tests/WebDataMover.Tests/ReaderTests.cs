@@ -1,5 +1,7 @@
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Threading;
 using Xunit;
 
 namespace WDM.Tests
@@ -47,6 +49,38 @@ namespace WDM.Tests
             reader.Stop();
 
             Assert.True(File.Exists(Path.Combine(root, "g", "a.txt")));
+            Assert.Empty(Directory.GetFileSystemEntries(work));
+        }
+
+        [Fact]
+        public void AFileNameOutsideTheWorkPathIsNotWritten()
+        {
+            string work = Machine.Folder("work");
+            string outside = Path.Combine(Path.GetDirectoryName(work), "outside-" + Path.GetFileName(work));
+            U.InstallPath = Machine.Folder("install");
+            U.OpenLog();
+            string log = Path.Combine(U.InstallPath, "WebDataMover.log");
+            // a server that names every file it sends from the work path's parent folder
+            string url = Machine.LoopbackUrl();
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    var context = listener.GetContext();
+                    context.Response.Headers["FileName"] = "../" + Path.GetFileName(outside);
+                    context.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+
+            var reader = new HttpReader(url, work, "g", "pw");
+            reader.Start();
+            Assert.True(Machine.WaitFor(() => File.Exists(outside) || File.Exists(log) && File.ReadAllText(log).Contains("failed!"), 30));
+            reader.Stop();
+
+            Assert.False(File.Exists(outside));
             Assert.Empty(Directory.GetFileSystemEntries(work));
         }
 
