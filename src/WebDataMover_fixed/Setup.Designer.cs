@@ -49,8 +49,8 @@ namespace WDM
             this.bUninstall = new System.Windows.Forms.Button();
             this.bStartStop = new System.Windows.Forms.Button();
             this.bCancel = new System.Windows.Forms.Button();
-            this.label1 = new System.Windows.Forms.Label();
-            this.label2 = new System.Windows.Forms.Label();
+            this.lServiceUser = new System.Windows.Forms.Label();
+            this.lServicePass = new System.Windows.Forms.Label();
             this.SuspendLayout();
             // 
             // lInstallPath
@@ -228,29 +228,29 @@ namespace WDM
             this.bCancel.UseVisualStyleBackColor = true;
             this.bCancel.Click += new System.EventHandler(this.bCancel_Click);
             // 
-            // label1
+            // lServiceUser
             // 
-            this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 7.8F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.label1.Location = new System.Drawing.Point(79, 105);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(128, 21);
-            this.label1.Text = "NT User Name:";
-            this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.lServiceUser.Font = new System.Drawing.Font("Microsoft Sans Serif", 7.8F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lServiceUser.Location = new System.Drawing.Point(79, 105);
+            this.lServiceUser.Name = "lServiceUser";
+            this.lServiceUser.Size = new System.Drawing.Size(128, 21);
+            this.lServiceUser.Text = "NT User Name:";
+            this.lServiceUser.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             // 
-            // label2
+            // lServicePass
             // 
-            this.label2.Font = new System.Drawing.Font("Microsoft Sans Serif", 7.8F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.label2.Location = new System.Drawing.Point(82, 126);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(126, 21);
-            this.label2.Text = "NT Password:";
-            this.label2.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.lServicePass.Font = new System.Drawing.Font("Microsoft Sans Serif", 7.8F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lServicePass.Location = new System.Drawing.Point(82, 126);
+            this.lServicePass.Name = "lServicePass";
+            this.lServicePass.Size = new System.Drawing.Size(126, 21);
+            this.lServicePass.Text = "NT Password:";
+            this.lServicePass.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             // 
             // Setup
             // 
             this.ClientSize = new System.Drawing.Size(573, 273);
-            this.Controls.Add(this.label2);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.lServicePass);
+            this.Controls.Add(this.lServiceUser);
             this.Controls.Add(this.lInstallPath);
             this.Controls.Add(this.tbInstallPath);
             this.Controls.Add(this.bInstallPath);
@@ -302,7 +302,7 @@ namespace WDM
         private System.Windows.Forms.Button bUninstall;
         private System.Windows.Forms.Button bStartStop;
         private System.Windows.Forms.Button bCancel;
-        private System.Windows.Forms.Label label1;
-        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Label lServiceUser;
+        private System.Windows.Forms.Label lServicePass;
     }
 }
