@@ -291,15 +291,15 @@ namespace WDM
             try
             {
                 service.Start();
-                int msecCount = 1;
+                int waitCount = 1;
                 while (true)
                 {
                     service.Refresh();
                     if (service.Status == ServiceControllerStatus.Running) break;
                     Application.DoEvents();
-                    if (msecCount == 300 || service.Status != ServiceControllerStatus.StartPending) throw new Exception("Can't start service!");
+                    if (waitCount == 300 || service.Status != ServiceControllerStatus.StartPending) throw new Exception("Can't start service!");
                     Thread.Sleep(100);
-                    msecCount++;
+                    waitCount++;
                 }
                 bStartStop.Enabled = true;
                 bStartStop.Text = "Stop Service";
@@ -327,15 +327,15 @@ namespace WDM
                     return;
                 }
                 service.Stop();
-                int msecCount = 1;
+                int waitCount = 1;
                 while (true)
                 {
                     service.Refresh();
                     if (service.Status == ServiceControllerStatus.Stopped) break;
                     Application.DoEvents();
-                    if (msecCount == 300 || service.Status != ServiceControllerStatus.StopPending) throw new Exception("Can't stop service!");
+                    if (waitCount == 300 || service.Status != ServiceControllerStatus.StopPending) throw new Exception("Can't stop service!");
                     Thread.Sleep(100);
-                    msecCount++;
+                    waitCount++;
                 }
                 bStartStop.Enabled = true;
                 bStartStop.Text = "Start Service";
