@@ -67,7 +67,7 @@ namespace WDM
 
         private static void Usage()
         {
-            MessageBox.Show(string.Format("usage:\r\nHttySync -c ... run direct or\r\nHttySync -i ... install service or\r\nHttySync -u ... uninstall service"));
+            MessageBox.Show("usage:\r\nHttySync -c ... run direct or\r\nHttySync -i ... install service or\r\nHttySync -u ... uninstall service");
         }
 
         private static bool Probe()
