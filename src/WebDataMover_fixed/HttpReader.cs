@@ -25,9 +25,9 @@ namespace WDM
             Password = password;
         }
 
-        public HttpWebRequest CreateRequest(out XmlWriter writer)
+        public WebRequest CreateRequest(out XmlWriter writer)
         {
-            var request = (HttpWebRequest)WebRequest.Create(Url);
+            var request = WebRequest.Create(Url);
             request.Method = "POST";
             request.ContentType = "text/xml";
             request.Credentials = new NetworkCredential(Username, Password);
@@ -95,9 +95,9 @@ namespace WDM
             return true;
         }
 
-        private static HttpWebResponse GetResponse(HttpWebRequest request)
+        private static WebResponse GetResponse(WebRequest request)
         {
-            var response = (HttpWebResponse)request.GetResponse();
+            var response = request.GetResponse();
             string error = response.Headers["Error"];
             if (error == null) return response;
             response.Close();

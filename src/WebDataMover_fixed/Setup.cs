@@ -214,7 +214,7 @@ namespace WDM
                 writer.WriteCData("ABCDEFGHIJKLMNOPQRSTUVWXYZ");
                 writer.WriteEndElement();
                 writer.Close();
-                var response = (HttpWebResponse)request.GetResponse();
+                var response = request.GetResponse();
                 string error = response.Headers["Error"];
                 response.Close();
                 if (error != null) ProbeError = error;
