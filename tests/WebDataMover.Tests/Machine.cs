@@ -65,6 +65,14 @@ namespace WDM.Tests
             return "http://127.0.0.1:" + port + "/WDM.aspx/";
         }
 
+        // the program's log in a new install path, as U.OpenLog opens it; returns the log's path
+        public static string OpenLog()
+        {
+            U.InstallPath = Folder("install");
+            U.OpenLog();
+            return Path.Combine(U.InstallPath, "WebDataMover.log");
+        }
+
         public static void StoreSettings(string installPath, string workPath, string url, string password)
         {
             string error;

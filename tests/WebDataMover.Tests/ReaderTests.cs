@@ -39,9 +39,7 @@ namespace WDM.Tests
         {
             string root = Machine.Folder("root"), work = Machine.Folder("work");
             string url = Machine.StartServer(root, "a.txt");
-            U.InstallPath = Machine.Folder("install");
-            U.OpenLog();
-            string log = Path.Combine(U.InstallPath, "WebDataMover.log");
+            string log = Machine.OpenLog();
 
             var reader = new HttpReader(url, work, "g", "wrong");
             reader.Start();
@@ -57,9 +55,7 @@ namespace WDM.Tests
         {
             string work = Machine.Folder("work");
             string outside = Path.Combine(Path.GetDirectoryName(work), "outside-" + Path.GetFileName(work));
-            U.InstallPath = Machine.Folder("install");
-            U.OpenLog();
-            string log = Path.Combine(U.InstallPath, "WebDataMover.log");
+            string log = Machine.OpenLog();
             // a server that names every file it sends from the work path's parent folder
             string url = Machine.LoopbackUrl();
             var listener = new HttpListener();
